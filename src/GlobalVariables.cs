@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Stores a header and an optional message, which defaults to empty.
+/// </summary>
+public class InspectorNoteAttribute : PropertyAttribute
+{
+    public readonly string header;
+    public readonly string message;
+
+    public InspectorNoteAttribute(string header, string message = "")
+    {
+        this.header = header;
+        this.message = message;
+    }
+}
+
+/// <summary>
+/// Stores a single message that defaults to empty.
+/// </summary>
+public class InspectorCommentAttribute : PropertyAttribute
+{
+    public readonly string message;
+
+    public InspectorCommentAttribute(string message = "")
+    {
+        this.message = message;
+    }
+}

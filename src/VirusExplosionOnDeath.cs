@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class VirusExplosionOnDeath : MonoBehaviour
+{
+    public ParticleSystem Explosion;
+
+    public void CreateExplosion()
+    {
+       
+        // Spawned at this object's pose as a separate instance, with clean-up scheduled after 2
+        // seconds.
+        Destroy(Instantiate(Explosion, transform.position, transform.rotation), 2f);
+    }
+}
