@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Health is shown as masks of 100 each, so 300 health is three masks.

@@ -27,3 +27,14 @@ public class InspectorCommentAttribute : PropertyAttribute
         this.message = message;
     }
 }
+
+/// <summary>
+/// State shared across scripts and scenes: the score, pause and laser state, and the gun hand.
+/// </summary>
+public static class GlobalVariables
+{
+    public static int score;
+    public static bool gamePaused;
+    public static bool laserOverButton;
+    public static bool gunRight;
+}

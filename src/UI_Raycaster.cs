@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using TMPro;
 
 public class UI_Raycaster : MonoBehaviour
