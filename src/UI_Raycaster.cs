@@ -64,6 +64,7 @@ public class UI_Raycaster : MonoBehaviour
     {
 
         laserActive = false;
+        GlobalVariables.laserOverButton = false;
     }
 
     public void TriggerUIButton()
