@@ -53,9 +53,8 @@ public class SetupVirusFlyer : MonoBehaviour
     {
         CharacterHead.transform.LookAt(enemyTarget.transform.position);
         
-        // Wakes when the z-gap drops below the player's per-tick speed, so it triggers late for a
-        // fast player and never after the player has stopped.
-        if(!targetAquired && Mathf.Abs(SearchArea.position.z - enemyTarget.transform.position.z) < PlayerMovementScript.movementSpeed){
+        // Wakes when the z-gap drops below detectionRange, as the other kinds do.
+        if(!targetAquired && Mathf.Abs(SearchArea.position.z - enemyTarget.transform.position.z) < detectionRange){
             targetAquired = true;
             MainAnimator.Play("Spawn");
             spawnAudio.Play();
