@@ -54,7 +54,8 @@ public class EnemyVirusSpawner : MonoBehaviour
                         spawnPos = spawnLocations[UnityEngine.Random.Range(0, spawnLocations.Length)].transform.position;
                     }
 
-                    Instantiate(enemies[UnityEngine.Random.Range(0, enemies.Length)], spawnPos, Quaternion.identity);
+                    SkinAndHair archetype = PickRandomEnemyArchetype();
+                    Instantiate(enemies[UnityEngine.Random.Range(0, enemies.Length)], spawnPos, Quaternion.identity).GetComponent<SetupEnemy>().setupCharacter(archetype.skinTint, archetype.hairColor);
                     Debug.Log("enemy spawned");
 
                 }
