@@ -38,5 +38,18 @@ public abstract class TestBase : IDisposable
         StandIn.Step(2);
     }
 
+    /// <summary>Aims the gun hand at a point and presses its trigger, then lets the shot fly.</summary>
+    protected void Shoot(Vector3 at, float flight = 1.5f)
+    {
+        Transform hand = Find(GlobalVariables.gunRight ? "RightHandAnchor" : "LeftHandAnchor").transform;
+        hand.LookAt(at);
+        Press(GlobalVariables.gunRight ? right : left);
+        StandIn.Run(flight);
+    }
+
+    protected static Vector3 Head(string virus) => Find(virus).transform.Find("CharacterHead").position;
+
+    protected static void Ride() => Find("Countdown").SendMessage("CountdownFinished");
+
     protected static int Count(string name) => GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == name);
 }
