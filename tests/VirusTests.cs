@@ -1,0 +1,167 @@
+using System.Linq;
+using PathCreation;
+using UnityEngine;
+using Xunit;
+
+public class VirusTests : TestBase
+{
+    readonly Transform target;
+    readonly GameManager gm;
+
+    public VirusTests()
+    {
+        StandIn.Load("Level");
+        StandIn.Step();
+        target = Find("EnemyTarget").transform;
+        gm = Any<GameManager>();
+        gm.health = 100000f;
+        Ride();
+    }
+
+    void RideUntil(System.Func<bool> condition)
+    {
+        while (!condition() && Time.time < 60f) StandIn.Step();
+    }
+
+    // J12: the walking virus wakes within detectionRange and its agent follows the target.
+    [Fact]
+    public void WalkingVirus()
+    {
+        var virus = Get<SetupVirusAgent>("VirusAgent");
+        var agent = virus.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        Transform search = virus.transform.Find("SearchArea");
+        float Gap() => Vector3.Distance(search.position, new Vector3(target.position.x, 0, target.position.z));
+        RideUntil(() => Gap() < 8.1f);
+        Assert.Null(virus.MainAnimator.state);
+        RideUntil(() => Gap() < 8f);
+        Assert.Equal("Spawn", virus.MainAnimator.state);
+        Assert.True(virus.spawnAudio.isPlaying && virus.virusAudio.isPlaying);
+        Vector3 before = virus.transform.position;
+        StandIn.Run(0.5f);
+        Assert.Equal(1.5f, agent.speed);
+        Assert.Equal(0.75f, Vector3.Distance(before, virus.transform.position), 2);
+        Assert.True(Vector3.Distance(virus.transform.position, target.position) < Vector3.Distance(before, target.position));
+
+        virus.Pause();
+        before = virus.transform.position;
+        StandIn.Run(0.3f);
+        Assert.Equal(before, virus.transform.position);
+        virus.Resume();
+        StandIn.Run(0.3f);
+        Assert.NotEqual(before, virus.transform.position);
+        virus.OnHit();
+        before = virus.transform.position;
+        StandIn.Run(0.3f);
+        Assert.Equal(before, virus.transform.position);
+    }
+
+    // J13: the flyer wakes when the z-gap is under detectionRange and flies toward the predicted point.
+    [Fact]
+    public void FlyingVirus()
+    {
+        var flyer = Get<SetupVirusFlyer>("VirusFlyer");
+        Transform search = flyer.transform.Find("SearchArea");
+        RideUntil(() => search.position.z - target.position.z < 8.1f);
+        Assert.False(flyer.targetAquired);
+        RideUntil(() => search.position.z - target.position.z < 8f);
+        Assert.True(flyer.targetAquired);
+        Assert.Equal("Spawn", flyer.MainAnimator.state);
+        Assert.True(flyer.FuturePosition.z > target.position.z + 1f);
+        Assert.Equal(0f, Vector3.Distance(flyer.MovementVector, (flyer.FuturePosition - flyer.transform.position).normalized), 4);
+
+        Vector3 head = flyer.CharacterHead.transform.position;
+        StandIn.Run(0.2f);
+        Assert.Equal(0f, Vector3.Distance(flyer.CharacterHead.transform.position, head + flyer.MovementVector * flyer.movementSpeed * 10), 2);
+    }
+
+    // J14: the shooter wakes within range, fires leading bullets every shotInterval and leaves once passed.
+    [Fact]
+    public void StationaryShooter()
+    {
+        var shooter = Get<SetupVirusShooter>("VirusShooter");
+        Transform search = shooter.transform.Find("SearchArea");
+        RideUntil(() => shooter.targetAquired);
+        Assert.InRange(Vector3.Distance(search.position, target.position), 7.8f, 8f);
+        StandIn.Run(0.2f);
+        Assert.Equal(0, Count("EnemyBullet(Clone)"));
+        StandIn.Run(0.1f);
+        var bullet = Assert.Single(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "EnemyBullet(Clone)").GetComponent<EnemyBullet>();
+        Assert.Equal(shooter.projectileSpeed, bullet.BulletSpeed);
+        Vector3 straight = (target.position - shooter.projectileOrigin.position).normalized;
+        Assert.True(bullet.BulletTargetVector.z > straight.z + 0.05f);
+        StandIn.Run(1f);
+        Assert.Equal(1, Count("EnemyBullet(Clone)"));
+        Assert.Equal(100000f - 100f, gm.health);
+
+        RideUntil(() => shooter == null);
+        Assert.InRange(Find("PlayerContainer").transform.position.z, 31f, 31.5f);
+        Assert.DoesNotContain(shooter.gameObject, Any<EnemyManager>().Enemies);
+    }
+
+    // J15: the path shooter glides its head along its path and fires only while it sees the target.
+    [Fact]
+    public void PathShooter()
+    {
+        var shooter = Get<SetupVirusPathShooter>("VirusPathShooter");
+        Object.Destroy(Find("VirusShooter"));
+        RideUntil(() => shooter.targetAquired);
+        var blocker = new GameObject("Blocker");
+        blocker.AddComponent<SphereCollider>().radius = 1f;
+        blocker.transform.position = target.position;
+        Find("PlayerContainer").GetComponent<PlayerMovement>().StopMovement();
+        StandIn.Run(2.5f);
+        Assert.Equal(0, Count("EnemyBullet(Clone)"));
+        Assert.Equal(shooter.pathCreator.path.GetPointAtDistance(shooter.distanceTravelled, shooter.endOfPathInstruction), shooter.CharacterHead.transform.position);
+        Assert.InRange(shooter.distanceTravelled, 2.4f, 2.6f);
+
+        Object.Destroy(blocker);
+        StandIn.Step(2);
+        Assert.Equal(1, Count("EnemyBullet(Clone)"));
+        StandIn.Run(0.9f);
+        Assert.Equal(1, Count("EnemyBullet(Clone)"));
+        StandIn.Run(0.2f);
+        Assert.Equal(2, Count("EnemyBullet(Clone)"));
+
+        StandIn.Run(shooter.pathCreator.path.length - shooter.distanceTravelled - 0.1f);
+        Assert.NotNull(Find("VirusPathShooter"));
+        StandIn.Run(0.2f);
+        Assert.Null(Find("VirusPathShooter"));
+    }
+
+    // J16: the stage spawns on free paths per difficulty, takes paths back, and finishes the game.
+    [Fact]
+    public void ShooterStage()
+    {
+        var selector = Any<PlayerMovement>().ShooterStage.GetComponent<PathSelector>();
+        RideUntil(() => selector.gameObject.activeSelf);
+        StandIn.Run(2.95f);
+        Assert.Equal(0, selector.numberOfEnemies);
+        StandIn.Run(0.9f);
+        Assert.Equal(2, selector.numberOfEnemies);
+        Assert.Equal((2, 1), (selector.PathsInUse.Count, selector.AvailablePaths.Count));
+        var viruses = Object.FindObjectOfType<EnemyManager>().Enemies.Where(e => e != null && e.name == "StageVirus(Clone)").ToList();
+        Assert.Equal(2, viruses.Count);
+        var stage = viruses[0].GetComponent<SetupVirusPathShooterStage>();
+        Assert.Equal(selector.DifficultySetting[0].z, stage.shotInterval);
+        Assert.Contains(stage.pathCreator, selector.PathsInUse);
+        StandIn.Run(1f);
+        Assert.True(stage.moveOnPath);
+        Assert.Equal("Spawn", stage.MainAnimator.state);
+
+        PathCreator path = stage.pathCreator;
+        stage.GetComponent<SetupVirusEnemy>().HitAndPlayAudio();
+        Assert.Equal(1, selector.numberOfEnemies);
+        Assert.Contains(path, selector.AvailablePaths);
+        StandIn.Run(3f);
+        Assert.True(Count("EnemyBullet(Clone)") > 0);
+
+        StandIn.Run(6f);
+        Assert.Equal(1, selector.currentDifficulty);
+        Assert.Equal((2f, 2), (selector.spawnInterval, selector.numberOfEnemiesToSpawn));
+        Assert.InRange(selector.numberOfEnemies, 2, selector.maximumNumberOfEnemies);
+        StandIn.Run(10.1f);
+        Assert.True(selector.shooterstageEnded);
+        Assert.True(Find("ScoreMenu").activeSelf);
+        Assert.Empty(Any<EnemyManager>().Enemies);
+    }
+}
