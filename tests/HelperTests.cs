@@ -23,3 +23,61 @@ public class HelperTests : TestBase
         Assert.Equal(4, generator.availableValues.Count);
     }
 }
+
+public class SceneHelperTests : TestBase
+{
+    // J23: the scene helpers' effects.
+    [Fact]
+    public void SceneHelpers()
+    {
+        StandIn.Load("Menu");
+        StandIn.Step();
+        Find("Tutorial").SendMessage("InvokeSpawnMNS");
+        Transform cam = Find("CenterEyeAnchor").transform;
+        cam.position = new Vector3(1f, 1.7f, -0.5f);
+        StandIn.Run(1f);
+        Transform label = Find("StartLabel").transform, mask = Find("MaskPickup").transform;
+        Assert.Equal(0f, Vector3.Angle(label.forward, cam.position - label.position), 1);
+        Assert.Equal(0f, Vector3.Angle(mask.forward, cam.position - new Vector3(0, 0.08f, 0) - mask.position), 1);
+        Assert.Equal(new Vector3(1f, 0, -0.5f), Find("Background").transform.position);
+        Assert.Equal(45f * Time.time, Find("TutorialHand").transform.eulerAngles.y, 1);
+
+        StandIn.Load("Level");
+        StandIn.Step();
+        cam = Find("CenterEyeAnchor").transform;
+        cam.localRotation = Quaternion.Euler(10f, 30f, 5f);
+        StandIn.Step();
+        Vector3 ui = Find("UI").transform.eulerAngles;
+        Assert.Equal((10f, 0f, 5f), ((float)System.Math.Round(ui.x), (float)System.Math.Round(ui.y), (float)System.Math.Round(ui.z)));
+
+        var button = Any<UI_Script>().pauseMenu.transform.Find("ResumeButton").GetComponent<MenuButton>();
+        button.transform.parent.gameObject.SetActive(true);
+        button.hovering = true;
+        StandIn.Step();
+        Assert.Equal(1.1f, button.transform.localScale.x);
+        StandIn.Step();
+        Assert.Equal(1f, button.transform.localScale.x);
+
+        var display = Any<GameManager>().GunDisplayRight;
+        display.SendMessage("PlaySound");
+        Assert.True(display.displayAudio.isPlaying);
+
+        Find("VirusAgent").GetComponent<VirusExplosionOnDeath>().CreateExplosion();
+        Assert.Equal(Find("VirusAgent").transform.position, Find("Explosion(Clone)").transform.position);
+        Get<SetupVirusEnemy>("VirusAgent").Hit(true);
+        StandIn.Run(0.45f);
+        Assert.Equal(1, Count("ExplosionAudio(Clone)"));
+        StandIn.Run(0.1f);
+        Assert.Equal(0, Count("ExplosionAudio(Clone)"));
+
+        Press(right);
+        Transform shot = Find("Projectile(Clone)").transform;
+        shot.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        shot.position = Find("RightGun").transform.position;
+        StandIn.Step(3);
+        Assert.NotNull(Find("Projectile(Clone)"));
+        shot.position = Find("DirtArea").transform.position;
+        StandIn.Step(3);
+        Assert.Null(Find("Projectile(Clone)"));
+    }
+}
