@@ -94,17 +94,17 @@ public static class Program
         GameObject[] dirtAreas = GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == "DirtArea").ToArray();
         bool paused = false, leaned = false;
         float nextReport = 0f;
-        while (gm != null && Time.time < 90f)
+        var ui = UnityEngine.Object.FindObjectOfType<UI_Script>();
+        while (gm.health > 0 && !ui.scoreMenu.activeSelf && Time.time < 90f)
         {
-            if (GameObject.Find("ScoreMenu") != null || GameObject.Find("GameOverMenu") != null) break;
             float ride = head.position.z;
-            if (!leaned && ride > 4f) { head.localPosition += new Vector3(0.9f, 0, 0); leaned = true; Report("leaning out"); }
-            if (leaned && ride > 8f && head.localPosition.x > 0.5f) { head.localPosition -= new Vector3(0.9f, 0, 0); Report("back in"); }
+            if (!leaned && ride > 4f) { head.localPosition += new Vector3(1f, 0, 0); leaned = true; Report("leaning out"); }
+            if (leaned && ride > 8f && head.localPosition.x > 0.5f) { head.localPosition -= new Vector3(1f, 0, 0); Report("back in"); }
             if (!paused && ride > 12f) { paused = true; Pause(gunHand, hand); }
 
             Transform target = enemies.Enemies.Where(e => e != null).Select(e => e.transform.Find("CharacterHead"))
                 .Concat(dirtAreas.Where(d => d != null && d.GetComponent<Collider>().enabled).Select(d => d.transform))
-                .Where(t => t != null && t.position.z > hand.position.z + 1f && Vector3.Distance(t.position, hand.position) < 10f)
+                .Where(t => t != null && t.position.z > hand.position.z + 1f && Vector3.Distance(t.position, hand.position) < 13f)
                 .OrderBy(t => Vector3.Distance(t.position, hand.position)).FirstOrDefault();
             if (gun.ammo < 0.2f)
             {
@@ -113,17 +113,21 @@ public static class Program
             }
             else if (target != null)
             {
-                hand.LookAt(target.position);
+                // Leads a moving target by where it goes while the shot flies.
+                Vector3 before = target.position;
+                StandIn.Step(3);
+                if (target == null) continue;
+                Vector3 velocity = (target.position - before) * 24f;
+                hand.LookAt(target.position + velocity * (Vector3.Distance(target.position, hand.position) / gun.projectileSpeed));
                 Press(gunHand);
-                StandIn.Run(0.3f);
+                StandIn.Run(0.1f);
             }
             else StandIn.Step(4);
             foreach (GameObject dirt in dirtAreas.Where(d => d != null && !d.GetComponent<Collider>().enabled))
                 dirt.SendMessage("RemoveObject");
             if (Time.time >= nextReport) { Report("riding"); nextReport = Time.time + 3f; }
         }
-        StandIn.Step(3);
-        Report(GameObject.Find("GameOverMenu") != null ? "game over" : "stage finished");
+        Report(gm.health <= 0 ? "game over" : "stage finished");
         Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, score {GlobalVariables.score}, health {gm.health}, "
             + $"shots {gm.projectilesFired}, hits {gm.enemiesDestroyed}, highscore {PlayerPrefs.GetInt("highscore", 0)}");
     }

@@ -431,8 +431,8 @@ public static class Scenes
             Sphere(dirt, 0.3f);
             dirt.AddComponent<DirtArea>();
         }
-        GameObject outOfBounds = Obj("OutOfBounds", null, new Vector3(1.3f, 1.6f, 6f));
-        Sphere(outOfBounds, 0.6f, true);
+        GameObject outOfBounds = Obj("OutOfBounds", null, new Vector3(2.3f, 1.6f, 7f));
+        Sphere(outOfBounds, 2f, true);
         outOfBounds.AddComponent<OutOfBoundsCollider>();
 
         GameObject stage = Obj("ShooterStage", null, new Vector3(0, 0, 46f), 0, false);

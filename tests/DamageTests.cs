@@ -63,7 +63,7 @@ public class DamageTests : TestBase
     [Fact]
     public void OutOfBounds()
     {
-        Find("PlayerContainer").transform.position = new Vector3(0, 0, 6f);
+        Find("PlayerContainer").transform.position = new Vector3(0, 0, 7f);
         head.localPosition = new Vector3(0.9f, 1.6f, 0);
         StandIn.Step(2);
         Assert.True(gm.OutOfBounds && gm.OutOfBoundsOverlay.activeSelf);
