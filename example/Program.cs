@@ -89,7 +89,6 @@ public static class Program
         Transform hand = Find(GlobalVariables.gunRight ? "RightHandAnchor" : "LeftHandAnchor");
         XRController gunHand = GlobalVariables.gunRight ? right : left;
         Transform head = Find("CenterEyeAnchor");
-        Vector3 handPose = hand.localPosition;
         GunScript gun = hand.GetComponentsInChildren<GunScript>()[0];
         GameObject[] dirtAreas = GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == "DirtArea").ToArray();
         bool paused = false, leaned = false;
@@ -127,6 +126,7 @@ public static class Program
                 dirt.SendMessage("RemoveObject");
             if (Time.time >= nextReport) { Report("riding"); nextReport = Time.time + 3f; }
         }
+        if (ui.scoreMenu.activeSelf) StandIn.Step();
         Report(gm.health <= 0 ? "game over" : "stage finished");
         Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, score {GlobalVariables.score}, health {gm.health}, "
             + $"shots {gm.projectilesFired}, hits {gm.enemiesDestroyed}, highscore {PlayerPrefs.GetInt("highscore", 0)}");

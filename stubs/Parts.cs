@@ -21,7 +21,6 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] public string state;
         [NonSerialized] public float lookAtWeight;
-        [NonSerialized] public Vector3 lookAtPosition;
 
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
@@ -30,11 +29,10 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters[name] = false;
         public void Play(string stateName) => state = stateName;
         public Transform GetBoneTransform(HumanBodyBones bone) => transform;
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight) => lookAtWeight = weight;
-        public void SetLookAtPosition(Vector3 position) => lookAtPosition = position;
+        public void SetLookAtPosition(Vector3 position) { }
     }
 
     public class AudioClip : Object
@@ -161,7 +159,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => ints[key] = value;
-        public static bool HasKey(string key) => ints.ContainsKey(key);
         public static void DeleteAll() => ints.Clear();
     }
 }
@@ -210,7 +207,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToList()) call();
@@ -221,7 +217,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in calls.ToList()) call(arg0);

@@ -41,14 +41,13 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
+        public Vector3 normal;
     }
 
     public class Collision
     {
         public Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public ContactPoint[] contacts;
     }
 
@@ -56,7 +55,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public Vector3 point;
         public float distance;
     }
 
@@ -79,10 +77,10 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignore) { ignored.Add((layer1, layer2)); ignored.Add((layer2, layer1)); }
-            else { ignored.Remove((layer1, layer2)); ignored.Remove((layer2, layer1)); }
+            ignored.Add((layer1, layer2));
+            ignored.Add((layer2, layer1));
         }
 
         static List<Collider> Live() => StandIn.SceneObjects().SelectMany(o => o.components).OfType<Collider>().Where(c => c.enabled && !c.destroyed).ToList();
@@ -130,7 +128,7 @@ namespace UnityEngine
         static Collision Hit(Collider other, Collider self)
         {
             Vector3 normal = (self.Center - other.Center).normalized;
-            return new Collision { collider = other, contacts = new[] { new ContactPoint { point = other.Center + normal * other.Radius, normal = normal } } };
+            return new Collision { collider = other, contacts = new[] { new ContactPoint { normal = normal } } };
         }
 
         static void Send(Collider collider, string message, object argument)
@@ -159,7 +157,7 @@ namespace UnityEngine
                 float distance = along - (float)Math.Sqrt(r * r - gap2);
                 if (distance > best) continue;
                 best = distance;
-                hitInfo = new RaycastHit { collider = c, point = origin + d * distance, distance = distance };
+                hitInfo = new RaycastHit { collider = c, distance = distance };
             }
             return hitInfo.collider != null;
         }
