@@ -83,13 +83,13 @@ namespace UnityEngine
             ignored.Add((layer2, layer1));
         }
 
-        static List<Collider> Live() => StandIn.SceneObjects().SelectMany(o => o.components).OfType<Collider>().Where(c => c.enabled && !c.destroyed).ToList();
+        static List<Collider> Live() => StandIn.SceneComponents<Collider>().Where(c => c.enabled && !c.destroyed).ToList();
 
         static bool Alive(Collider c) => !c.Dead && c.enabled && c.gameObject.activeInHierarchy;
 
         internal static void Simulate(float step)
         {
-            foreach (Rigidbody body in StandIn.SceneObjects().SelectMany(o => o.components).OfType<Rigidbody>().ToList())
+            foreach (Rigidbody body in StandIn.SceneComponents<Rigidbody>().ToList())
                 if (!body.isKinematic) body.transform.position += body.velocity * step;
 
             List<Collider> colliders = Live();
