@@ -401,6 +401,7 @@ public static class Scenes
         walker.enemy.AdditionalHitFunctions.AddListener(agent.OnHit);
 
         var flying = Virus("VirusFlyer", null, new Vector3(-2f, 1f, 22f), explosionAudio, explosion);
+        flying.head.transform.localPosition = Vector3.zero; // the flyer's head is the body that flies out from its root
         var flyer = flying.root.AddComponent<SetupVirusFlyer>();
         flyer.movementSpeed = 0.15f;
         (flyer.MainAnimator, flyer.CharacterHead, flyer.spawnAudio, flyer.virusAudio) = (flying.enemy.anim, flying.head, Sounds(flying.root)[0], Sounds(flying.root)[1]);

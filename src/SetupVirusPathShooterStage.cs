@@ -124,7 +124,7 @@ public class SetupVirusPathShooterStage : MonoBehaviour
             distanceTravelled += speed * Time.deltaTime;
             CharacterHead.transform.position = pathCreator.path.GetPointAtDistance(distanceTravelled, endOfPathInstruction);
 
-            // Leaving by the path end passes false, and numberOfEnemies is not decremented.
+            // Leaving by the path end passes false; DestroyEnemy decrements numberOfEnemies either way.
             if (distanceTravelled >= distanceTotal)
                 DestroyEnemy(false);
         }
@@ -138,8 +138,6 @@ public class SetupVirusPathShooterStage : MonoBehaviour
 
     public void OnHit()
     {
-        // Only a hit reduces the selector's enemy count.
-        pathSelector.numberOfEnemies--;
         DestroyEnemy(true);
     }
 
@@ -159,6 +157,7 @@ public class SetupVirusPathShooterStage : MonoBehaviour
         // Frees the path for reuse before this object goes. pathSelector is only set through
         // SetActive.
         pathSelector.MakePathAvailable(pathCreator);
+        pathSelector.numberOfEnemies--;
         Destroy(gameObject);
     }
 }

@@ -270,7 +270,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.AI
 {
-    /// <summary>Moves straight toward its destination at speed while enabled and not stopped.</summary>
+    /// <summary>Moves straight toward its destination at speed, on a flat floor, while enabled and not stopped.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, acceleration = 8f;
@@ -278,7 +278,10 @@ namespace UnityEngine.AI
         [NonSerialized] public Vector3 velocity;
         [NonSerialized] Vector3? destination;
 
-        public float remainingDistance => destination.HasValue ? Vector3.Distance(transform.position, destination.Value) : float.PositiveInfinity;
+        public float remainingDistance => destination.HasValue ? ToGo().magnitude : float.PositiveInfinity;
+
+        // A flat floor: the agent keeps its own height, as it stays on its NavMesh.
+        Vector3 ToGo() => new Vector3(destination.Value.x - transform.position.x, 0, destination.Value.z - transform.position.z);
 
         public bool SetDestination(Vector3 target)
         {
@@ -290,9 +293,9 @@ namespace UnityEngine.AI
         {
             velocity = Vector3.zero;
             if (isStopped || !destination.HasValue) return;
-            Vector3 toGo = destination.Value - transform.position;
+            Vector3 toGo = ToGo();
             float distance = toGo.magnitude, step = speed * dt;
-            if (distance <= step) { transform.position = destination.Value; return; }
+            if (distance <= step) { transform.position += toGo; return; }
             velocity = toGo / distance * speed;
             transform.position += toGo / distance * step;
         }

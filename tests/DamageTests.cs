@@ -44,7 +44,7 @@ public class DamageTests : TestBase
 
 
         var flyer = Get<SetupVirusEnemy>("VirusFlyer");
-        flyer.transform.position = head.position + new Vector3(0, -1.5f, 0.3f);
+        flyer.transform.position = head.position + new Vector3(0, 0, 0.3f);
         StandIn.Step(3);
         Assert.Equal(95f, gm.health);
         Assert.True(flyer == null);

@@ -23,39 +23,40 @@ public class VirusTests : TestBase
         while (!condition() && Time.time < 60f) StandIn.Step();
     }
 
-    // J12: the walking virus wakes within detectionRange and its agent follows the target.
+    // J12: the walking virus wakes within detectionRange, walks the floor to the standing player's head and touches it.
     [Fact]
     public void WalkingVirus()
     {
         var virus = Get<SetupVirusAgent>("VirusAgent");
-        var agent = virus.GetComponent<UnityEngine.AI.NavMeshAgent>();
         Transform search = virus.transform.Find("SearchArea");
-        float Gap() => Vector3.Distance(search.position, new Vector3(target.position.x, 0, target.position.z));
-        RideUntil(() => Gap() < 8.1f);
+        Any<PlayerMovement>().StopMovement();
+        Transform player = Find("PlayerContainer").transform;
+        player.position = search.position + new Vector3(-2f, 0, -7.8f);
+        StandIn.Step();
         Assert.Null(virus.MainAnimator.state);
-        RideUntil(() => Gap() < 8f);
+        player.position = search.position + new Vector3(-2f, 0, -7.7f);
+        StandIn.Step();
         Assert.Equal("Spawn", virus.MainAnimator.state);
         Assert.True(virus.spawnAudio.isPlaying && virus.virusAudio.isPlaying);
         Vector3 before = virus.transform.position;
         StandIn.Run(0.5f);
-        Assert.Equal(1.5f, agent.speed);
         Assert.Equal(0.75f, Vector3.Distance(before, virus.transform.position), 2);
-        Assert.True(Vector3.Distance(virus.transform.position, target.position) < Vector3.Distance(before, target.position));
+        Assert.Equal(before.y, virus.transform.position.y);
 
-        virus.Pause();
-        before = virus.transform.position;
-        StandIn.Run(0.3f);
-        Assert.Equal(before, virus.transform.position);
-        virus.Resume();
-        StandIn.Run(0.3f);
-        Assert.NotEqual(before, virus.transform.position);
-        virus.OnHit();
-        before = virus.transform.position;
-        StandIn.Run(0.3f);
-        Assert.Equal(before, virus.transform.position);
+        foreach (System.Action stop in new System.Action[] { virus.Pause, virus.OnHit })
+        {
+            stop();
+            before = virus.transform.position;
+            StandIn.Run(0.3f);
+            Assert.Equal(before, virus.transform.position);
+            virus.Resume();
+        }
+        RideUntil(() => virus == null);
+        Assert.Equal(100000f - 100f, gm.health);
+        Assert.InRange(Time.time, 5f, 7f);
     }
 
-    // J13: the flyer wakes when the z-gap is under detectionRange and flies toward the predicted point.
+    // J13: the flyer wakes when the z-gap is under detectionRange and flies toward the predicted point, meeting the riding head.
     [Fact]
     public void FlyingVirus()
     {
@@ -72,6 +73,8 @@ public class VirusTests : TestBase
         Vector3 head = flyer.CharacterHead.transform.position;
         StandIn.Run(0.2f);
         Assert.Equal(0f, Vector3.Distance(flyer.CharacterHead.transform.position, head + flyer.MovementVector * flyer.movementSpeed * 10), 2);
+        RideUntil(() => flyer == null);
+        Assert.Equal(100000f - 100f, gm.health);
     }
 
     // J14: the shooter wakes within range, fires leading bullets every shotInterval and leaves once passed.
@@ -79,6 +82,7 @@ public class VirusTests : TestBase
     public void StationaryShooter()
     {
         var shooter = Get<SetupVirusShooter>("VirusShooter");
+        Object.Destroy(Find("VirusFlyer"));
         Transform search = shooter.transform.Find("SearchArea");
         RideUntil(() => shooter.targetAquired);
         Assert.InRange(Vector3.Distance(search.position, target.position), 7.8f, 8f);
@@ -159,8 +163,15 @@ public class VirusTests : TestBase
         Assert.Equal(1, selector.currentDifficulty);
         Assert.Equal((2f, 2), (selector.spawnInterval, selector.numberOfEnemiesToSpawn));
         Assert.InRange(selector.numberOfEnemies, 2, selector.maximumNumberOfEnemies);
-        StandIn.Run(10.1f);
-        Assert.True(selector.shooterstageEnded);
+        // Viruses that leave unshot at their path's end leave the count too, so the stage goes on spawning.
+        var spawned = new System.Collections.Generic.HashSet<GameObject>();
+        while (!selector.shooterstageEnded && Time.time < 60f)
+        {
+            Assert.Equal(Count("StageVirus(Clone)"), selector.numberOfEnemies);
+            spawned.UnionWith(GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == "StageVirus(Clone)"));
+            StandIn.Step();
+        }
+        Assert.True(spawned.Count > selector.maximumNumberOfEnemies);
         Assert.True(Find("ScoreMenu").activeSelf);
         Assert.Empty(Any<EnemyManager>().Enemies);
     }
