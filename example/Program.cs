@@ -146,17 +146,34 @@ public static class Program
 
     static void KungFu()
     {
-        StandIn.Run(7f);
+        StandIn.Run(3f);
         Report("crowd");
         var enemies = UnityEngine.Object.FindObjectOfType<EnemyManager>();
         GameObject person = enemies.Enemies.First(e => e != null);
+        var shot = person.GetComponent<SetupEnemy>();
         Console.WriteLine($"{person.name}: skin {GetSkin(person)}");
-        person.SendMessage("Hit");
-        StandIn.Run(1f);
+        Transform hand = Find(GlobalVariables.gunRight ? "RightHandAnchor" : "LeftHandAnchor");
+        while (shot.isAlive && Time.time < 10f)
+        {
+            // Leads the walking person by where it goes while the shot flies.
+            Vector3 at = person.transform.position;
+            hand.LookAt(at + person.GetComponent<UnityEngine.AI.NavMeshAgent>().velocity * (Vector3.Distance(at, hand.position) / 10f));
+            Press(GlobalVariables.gunRight ? right : left);
+            StandIn.Run(1f);
+        }
+        Report("person hit by a shot: " + !shot.isAlive);
         person.SendMessage("runToNearestExit");
+
+        var near = enemies.Enemies.First(e => e != null && e != person).GetComponent<SetupEnemy>();
+        while (!near.inProximity && Time.time < 30f) StandIn.Step();
+        Vector3 gap = near.transform.position - Find("CenterEyeAnchor").position;
+        Report($"{near.name} stopped in the personal space {new Vector3(gap.x, 0, gap.z).magnitude:F2} from the player");
+        near.SendMessage("selectProximityAnimation");
+        near.SendMessage("EmitSpeechBubble", 1);
         while (person != null && Time.time < 30f) StandIn.Step();
         Report("the person hit has left");
-        Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, person left: {person == null}, enemies {enemies.Enemies.Count}");
+        Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, person hit: {!shot.isAlive}, person left: {person == null}, "
+            + $"stopped in the personal space: {near.inProximity}, enemies {enemies.Enemies.Count}");
     }
 
     static Color GetSkin(GameObject person)

@@ -472,6 +472,9 @@ public static class Scenes
         person.SmackSoundPrefab = SmackSound();
         person.SmackSoundPosition = prefab.transform;
         Obj("Root", prefab.transform);
+        GameObject personalSpace = Obj("PersonalSpace", prefab.transform, new Vector3(0, 1.6f, 0));
+        Sphere(personalSpace, 0.55f, true);
+        personalSpace.AddComponent<PlayerHitCollisionTest>().HitEvents.AddListener(person.enteredPersonalSpace);
         person.characterRenderer = Obj("Character_Mesh", prefab.transform).AddComponent<SkinnedMeshRenderer>();
         person.particlePosition = Obj("BubblePosition", prefab.transform, new Vector3(0, 2f, 0)).transform;
         ParticleSystem bubbles = Effect("SpeechBubbles");
@@ -486,9 +489,7 @@ public static class Scenes
     static void KungFu()
     {
         var manager = Obj("EnemyManager").AddComponent<EnemyManager>();
-        GameObject head = Obj("CenterEyeAnchor", Obj("PlayerContainer").transform, new Vector3(0, 1.6f, 0));
-        head.tag = "MainCamera";
-        head.AddComponent<Camera>();
+        Rig(Obj("PlayerContainer").transform, true, Manager());
         var spawner = Obj("EnemyVirusSpawner").AddComponent<EnemyVirusSpawner>();
         spawner.manager = manager;
         spawner.enemies = new[] { Person() };

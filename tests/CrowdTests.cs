@@ -66,7 +66,7 @@ public class CrowdTests : TestBase
         Assert.Equal(spawner.maxEnemyCount - 1, manager.Enemies.Count);
     }
 
-    // J22: a person stops for personal space, is hit, runs to the nearest exit, shrinks there and goes.
+    // J22: a person walks up and stops in the personal space, is shot, runs to the nearest exit, shrinks there and goes.
     [Fact]
     public void PersonIsHitAndLeaves()
     {
@@ -74,16 +74,18 @@ public class CrowdTests : TestBase
         GameObject person = manager.Enemies[0];
         var enemy = person.GetComponent<SetupEnemy>();
         var agent = person.GetComponent<NavMeshAgent>();
-        person.transform.LookAt(Find("CenterEyeAnchor").transform.position);
+        Transform head = Find("CenterEyeAnchor").transform;
+        person.transform.LookAt(new Vector3(head.position.x, 0, head.position.z));
         StandIn.Run(1.5f);
         Assert.Equal(1f, enemy.anim.lookAtWeight);
         person.transform.rotation = Quaternion.Euler(0, 180f, 0) * person.transform.rotation;
         StandIn.Run(1.5f);
         Assert.Equal(0f, enemy.anim.lookAtWeight);
 
-        enemy.SendMessage("enteredPersonalSpace");
-        Assert.True(enemy.inProximity && !agent.enabled && person.GetComponent<NavMeshObstacle>().enabled);
+        while (!enemy.inProximity && Time.time < 30f) StandIn.Step();
+        Assert.True(!agent.enabled && person.GetComponent<NavMeshObstacle>().enabled);
         Vector3 stopped = person.transform.position;
+        Assert.InRange(Vector3.Distance(stopped, new Vector3(head.position.x, 0, head.position.z)), 0.6f, 0.75f);
         StandIn.Run(0.5f);
         Assert.Equal(stopped, person.transform.position);
         enemy.SendMessage("selectProximityAnimation");
@@ -94,7 +96,7 @@ public class CrowdTests : TestBase
         StandIn.Run(2.1f);
         Assert.True(bubbles == null);
 
-        person.GetComponent<EnemyCollider>().Hit();
+        Shoot(stopped, 0.2f);
         Assert.False(enemy.isAlive || enemy.audioSource.isPlaying);
         Assert.True(enemy.anim.GetBool("dead"));
         var smack = Find("SmackSound(Clone)").GetComponent<AudioSource>();
