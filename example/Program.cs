@@ -153,11 +153,12 @@ public static class Program
         var shot = person.GetComponent<SetupEnemy>();
         Console.WriteLine($"{person.name}: skin {GetSkin(person)}");
         Transform hand = Find(GlobalVariables.gunRight ? "RightHandAnchor" : "LeftHandAnchor");
+        GunScript gun = hand.GetComponentsInChildren<GunScript>()[0];
         while (shot.isAlive && Time.time < 10f)
         {
             // Leads the walking person by where it goes while the shot flies.
             Vector3 at = person.transform.position;
-            hand.LookAt(at + person.GetComponent<UnityEngine.AI.NavMeshAgent>().velocity * (Vector3.Distance(at, hand.position) / 10f));
+            hand.LookAt(at + person.GetComponent<UnityEngine.AI.NavMeshAgent>().velocity * (Vector3.Distance(at, hand.position) / gun.projectileSpeed));
             Press(GlobalVariables.gunRight ? right : left);
             StandIn.Run(1f);
         }
