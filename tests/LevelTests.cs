@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -181,7 +180,7 @@ public class LevelTests : TestBase
     {
         Start();
         StandIn.Step();
-        GameObject[] dirt = GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == "DirtArea").ToArray();
+        GameObject[] dirt = Named("DirtArea");
         Shoot(dirt[0].transform.position);
         Assert.Equal((50, 1), (GlobalVariables.score, gm.enemiesDestroyed));
         Assert.False(dirt[0].GetComponent<Collider>().enabled);

@@ -51,5 +51,7 @@ public abstract class TestBase : IDisposable
 
     protected static void Ride() => Find("Countdown").SendMessage("CountdownFinished");
 
-    protected static int Count(string name) => GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == name);
+    protected static GameObject[] Named(string name) => GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == name).ToArray();
+
+    protected static int Count(string name) => Named(name).Length;
 }

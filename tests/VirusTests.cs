@@ -89,7 +89,7 @@ public class VirusTests : TestBase
         StandIn.Run(0.2f);
         Assert.Equal(0, Count("EnemyBullet(Clone)"));
         StandIn.Run(0.1f);
-        var bullet = Assert.Single(GameObject.FindGameObjectsWithTag("Untagged"), o => o.name == "EnemyBullet(Clone)").GetComponent<EnemyBullet>();
+        var bullet = Assert.Single(Named("EnemyBullet(Clone)")).GetComponent<EnemyBullet>();
         Assert.Equal(shooter.projectileSpeed, bullet.BulletSpeed);
         Vector3 straight = (target.position - shooter.projectileOrigin.position).normalized;
         Assert.True(bullet.BulletTargetVector.z > straight.z + 0.05f);
@@ -168,7 +168,7 @@ public class VirusTests : TestBase
         while (!selector.shooterstageEnded && Time.time < 60f)
         {
             Assert.Equal(Count("StageVirus(Clone)"), selector.numberOfEnemies);
-            spawned.UnionWith(GameObject.FindGameObjectsWithTag("Untagged").Where(o => o.name == "StageVirus(Clone)"));
+            spawned.UnionWith(Named("StageVirus(Clone)"));
             StandIn.Step();
         }
         Assert.True(spawned.Count > selector.maximumNumberOfEnemies);
