@@ -9,6 +9,6 @@ public class VirusExplosionOnDeath : MonoBehaviour
        
         // Spawned at this object's pose as a separate instance, with clean-up scheduled after 2
         // seconds.
-        Destroy(Instantiate(Explosion, transform.position, transform.rotation), 2f);
+        Destroy(Instantiate(Explosion, transform.position, transform.rotation).gameObject, 2f);
     }
 }

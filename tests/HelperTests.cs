@@ -63,12 +63,15 @@ public class SceneHelperTests : TestBase
         Assert.True(display.displayAudio.isPlaying);
 
         Find("VirusAgent").GetComponent<VirusExplosionOnDeath>().CreateExplosion();
-        Assert.Equal(Find("VirusAgent").transform.position, Find("Explosion(Clone)").transform.position);
+        GameObject explosion = Find("Explosion(Clone)");
+        Assert.Equal(Find("VirusAgent").transform.position, explosion.transform.position);
         Get<SetupVirusEnemy>("VirusAgent").Hit(true);
         StandIn.Run(0.45f);
         Assert.Equal(1, Count("ExplosionAudio(Clone)"));
         StandIn.Run(0.1f);
         Assert.Equal(0, Count("ExplosionAudio(Clone)"));
+        StandIn.Run(1.5f);
+        Assert.True(explosion == null);
 
         Press(right);
         Transform shot = Find("Projectile(Clone)").transform;
