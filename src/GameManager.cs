@@ -141,12 +141,15 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("start");
         AsyncOperation loadAsync = SceneManager.LoadSceneAsync(LevelName);
+        // The new scene is held back until the fade to black has finished.
+        loadAsync.allowSceneActivation = false;
         // fadeComplete is shared by all fades, so it is cleared before this fade starts.
         fadeComplete = false;
         StartCoroutine(fadeScreenRoutine(0f, 1f));
         // Yields each frame until both the fade to black and the scene load have finished.
         while(!fadeComplete || !loadAsync.isDone)
         {
+            loadAsync.allowSceneActivation = fadeComplete;
             yield return null;
         }
         yield return null;

@@ -152,6 +152,7 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool isDone { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class PlayerPrefs
@@ -242,6 +243,9 @@ namespace UnityEngine.SceneManagement
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => active;
+
+        /// <summary>A scene that was asked for is activated once no load holds its activation back.</summary>
+        internal static bool Activating => loading.All(operation => operation.allowSceneActivation);
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

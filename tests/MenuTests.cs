@@ -108,7 +108,7 @@ public class MenuTests : TestBase
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
         Assert.Equal(1, starts);
         Assert.False(collider.enabled);
-        Assert.InRange(overlay.color.a, 0.0001f, 0.05f);
+        Assert.Equal(1f, overlay.color.a);
         Assert.NotNull(Any<PlayerMovement>());
     }
 
