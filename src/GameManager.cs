@@ -54,6 +54,7 @@ public class GameManager : MonoBehaviour
     public AudioClip gameOverSound;
     public AudioClip finishedSound;
     bool fadeComplete;
+    int fadeCount;
     // Start is called before the first frame update
     void Start()
     {
@@ -162,11 +163,14 @@ public class GameManager : MonoBehaviour
         Color tempColor = ScreenOverlay.color;
         tempColor.a = start;
 
+        // A newer fade takes over the overlay and fadeComplete; this one then stops.
+        int fade = ++fadeCount;
         fadeComplete = false;
         // The last frame clamps percent to 1, so alpha lands exactly on target. At 0.6 s, percent
         // is 0.5.
         while(journey <= duration)
         {
+            if(fade != fadeCount) yield break;
             journey = journey + Time.deltaTime;
             float percent = Mathf.Clamp01(journey / duration);
             float newCurveValue = fadeCurve.Evaluate(percent);
