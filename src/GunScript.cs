@@ -136,6 +136,8 @@ public class GunScript : MonoBehaviour
             fillAdjustment.tankFill = ammo;
                 yield return new WaitForSeconds(0.05f);
         }
+        // Full: a shot fired while still tilted lets Update start a new refill.
+        reloading = false;
         yield return null;
     }
 
