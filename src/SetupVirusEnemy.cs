@@ -85,8 +85,8 @@ public class SetupVirusEnemy : MonoBehaviour
             Instantiate(ExplosionAudioPrefab, ExplosionOrigin.position,Quaternion.identity);
         }
 
-        // Destroyed on the hit itself; the dying animation does not delay this.
-        Destroy(this.gameObject);
+        // Removed after the dying animation has had time to play.
+        StartCoroutine(RemoveEnemy());
     }
 
     public void AddToScore(){

@@ -47,7 +47,7 @@ public class DamageTests : TestBase
         flyer.transform.position = head.position + new Vector3(0, 0, 0.3f);
         StandIn.Step(3);
         Assert.Equal(95f, gm.health);
-        Assert.True(flyer == null);
+        Assert.False(flyer.isAlive);
         Assert.Equal(new[] { 1f, 0f, 0f }, Masks());
         var walker = Get<SetupVirusEnemy>("VirusAgent");
         walker.GetComponent<SetupVirusAgent>().Pause();

@@ -159,7 +159,7 @@ public class LevelTests : TestBase
         Shoot(Head("VirusAgent"));
         Assert.Equal((100, 1), (GlobalVariables.score, gm.enemiesDestroyed));
         Assert.Equal("00000100", gm.ActiveGunDisplay.scoreDisplay.text);
-        Assert.Null(Find("VirusAgent"));
+        Assert.True(walker.anim.GetBool("dying"));
         Assert.DoesNotContain(walker.gameObject, enemies.Enemies);
         Assert.True(agent.isStopped);
         Assert.Equal(2, Count("Explosion(Clone)"));
@@ -171,6 +171,7 @@ public class LevelTests : TestBase
         Shoot(Head("VirusFlyer"), 3f);
         Assert.Equal((250, 2), (GlobalVariables.score, gm.enemiesDestroyed));
         Assert.Equal("00000250", gm.ActiveGunDisplay.scoreDisplay.text);
+        Assert.Null(Find("VirusAgent"));
         Assert.Equal(2, enemies.Enemies.Count);
     }
 

@@ -51,7 +51,7 @@ public class VirusTests : TestBase
             Assert.Equal(before, virus.transform.position);
             virus.Resume();
         }
-        RideUntil(() => virus == null);
+        RideUntil(() => !virus.GetComponent<SetupVirusEnemy>().isAlive);
         Assert.Equal(100000f - 100f, gm.health);
         Assert.InRange(Time.time, 5f, 7f);
     }
@@ -73,7 +73,7 @@ public class VirusTests : TestBase
         Vector3 head = flyer.CharacterHead.transform.position;
         StandIn.Run(0.2f);
         Assert.Equal(0f, Vector3.Distance(flyer.CharacterHead.transform.position, head + flyer.MovementVector * flyer.movementSpeed * 10), 2);
-        RideUntil(() => flyer == null);
+        RideUntil(() => !flyer.GetComponent<SetupVirusEnemy>().isAlive);
         Assert.Equal(100000f - 100f, gm.health);
     }
 
@@ -97,7 +97,7 @@ public class VirusTests : TestBase
         Assert.Equal(1, Count("EnemyBullet(Clone)"));
         Assert.Equal(100000f - 100f, gm.health);
 
-        RideUntil(() => shooter == null);
+        RideUntil(() => !shooter.GetComponent<SetupVirusEnemy>().isAlive);
         Assert.InRange(Find("PlayerContainer").transform.position.z, 31f, 31.5f);
         Assert.DoesNotContain(shooter.gameObject, Any<EnemyManager>().Enemies);
     }
