@@ -116,6 +116,12 @@ public class SetupVirusPathShooter : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        if(pathCreator != null)
+            pathCreator.pathUpdated -= OnPathChanged;
+    }
+
     private void OnPathChanged()
     {
         distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(transform.position);

@@ -157,6 +157,7 @@ public class SetupVirusPathShooterStage : MonoBehaviour
         // Frees the path for reuse before this object goes. pathSelector is only set through
         // SetActive.
         pathSelector.MakePathAvailable(pathCreator);
+        pathCreator.pathUpdated -= OnPathChanged;
         pathSelector.numberOfEnemies--;
         Destroy(gameObject);
     }
