@@ -124,7 +124,7 @@ public class SetupVirusPathShooter : MonoBehaviour
 
     private void OnPathChanged()
     {
-        distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(transform.position);
+        distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(CharacterHead.transform.position);
     }
 
     public void OnHit()

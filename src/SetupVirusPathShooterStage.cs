@@ -133,7 +133,7 @@ public class SetupVirusPathShooterStage : MonoBehaviour
 
     private void OnPathChanged()
     {
-        distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(transform.position);
+        distanceTravelled = pathCreator.path.GetClosestDistanceAlongPath(CharacterHead.transform.position);
     }
 
     public void OnHit()
