@@ -53,13 +53,13 @@ public class GunDisplayScript : MonoBehaviour
         } else if (activeMasks == 2){
             MNS_1_state = 1f;
             MNS_2_state = activeMaskState;
-            MNS_3_state = -1f;
+            MNS_3_state = MNS_3_state > 0f ? -1f : 0f;
         } else if (activeMasks == 1){
             MNS_1_state = activeMaskState;
-            MNS_2_state = -1f;
+            MNS_2_state = MNS_2_state > 0f ? -1f : 0f;
             MNS_3_state = 0f;
         } else {
-            MNS_1_state = -1f;
+            MNS_1_state = MNS_1_state > 0f ? -1f : 0f;
             MNS_2_state = 0;
             MNS_3_state = 0f;
         }
