@@ -36,7 +36,9 @@ public class UI_Raycaster : MonoBehaviour
                 if (hitObject != null && hitObject.GetComponent<MenuButton>() != null ){
                    GlobalVariables.laserOverButton = true;
                    hitObject.GetComponent<MenuButton>().hovering = true;                    
-                } 
+                } else {
+                   GlobalVariables.laserOverButton = false;
+                }
                 if (hitObject != hit.transform.gameObject){
                     hitObject = hit.transform.gameObject;
                 }
