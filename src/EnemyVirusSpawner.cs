@@ -73,7 +73,7 @@ public class EnemyVirusSpawner : MonoBehaviour
         seedList = new List<int>();
         availableValues = new List<int>();
 
-        int debugCount;
+        int seedCount;
         // Each archetype index is added occuranceOfValuesInSeedList times, so with 3 archetypes
         // and 4 repeats the bag holds 12 entries.
         for (int j = 0; j < EnemyArchetypes.Length; j++)
@@ -84,10 +84,10 @@ public class EnemyVirusSpawner : MonoBehaviour
             }
         }
 
-        debugCount = seedList.Count;
+        seedCount = seedList.Count;
         // Loop bound is captured first because seedList shrinks on every pass; the result is a
         // shuffled copy and seedList ends empty.
-        for (int i = 0; i < debugCount; i++)
+        for (int i = 0; i < seedCount; i++)
         {
             int index = UnityEngine.Random.Range(0, seedList.Count);
             availableValues.Add(seedList[index]);
@@ -117,15 +117,15 @@ public class EnemyVirusSpawner : MonoBehaviour
 
         Color randomSkinColor = new Color(randomSkinColorVector.x, randomSkinColorVector.y, randomSkinColorVector.z, 1);
 
-        SkinAndHair setEnemytype = new SkinAndHair();
+        SkinAndHair skinAndHair = new SkinAndHair();
 
-        setEnemytype.skinTint = randomSkinColor;
+        skinAndHair.skinTint = randomSkinColor;
         // Fallback used only when the archetype lists no hair colours.
-        setEnemytype.hairColor = Color.red;
+        skinAndHair.hairColor = Color.red;
 
         if (EnemyArchetypes[availableValues[index]].hairColors.Length != 0){
             int maxHairColors = EnemyArchetypes[availableValues[index]].hairColors.Length;
-            setEnemytype.hairColor = EnemyArchetypes[availableValues[index]].hairColors[UnityEngine.Random.Range(0, maxHairColors)];
+            skinAndHair.hairColor = EnemyArchetypes[availableValues[index]].hairColors[UnityEngine.Random.Range(0, maxHairColors)];
         }
 
         // Removal must come after all reads of availableValues[index], since index is reused
@@ -138,6 +138,6 @@ public class EnemyVirusSpawner : MonoBehaviour
             GenerateNewRandomList();
         }
         
-        return setEnemytype;
+        return skinAndHair;
     }
 }

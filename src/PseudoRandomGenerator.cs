@@ -42,8 +42,8 @@ public class PseudoRandomGenerator : MonoBehaviour
             }
         }
 
-        int debugCount = seedList.Count;
-        for (int i = 0; i < debugCount; i++){
+        int seedCount = seedList.Count;
+        for (int i = 0; i < seedCount; i++){
             
             int index = UnityEngine.Random.Range(0, seedList.Count);
             availableValues.Add(seedList[index]);

@@ -353,8 +353,8 @@ public class SetupEnemy : MonoBehaviour
     public void selectProximityAnimation(){
 
         // Int range excludes 9, so proximity animations 0..8 are chosen.
-        int randomNevBehaviour = UnityEngine.Random.Range(0, 9);
-        anim.SetInteger("proximityAnimation", randomNevBehaviour);
+        int randomProximityAnimation = UnityEngine.Random.Range(0, 9);
+        anim.SetInteger("proximityAnimation", randomProximityAnimation);
         anim.SetTrigger("switchProximityAnimation");
     
     }
