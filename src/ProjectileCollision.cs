@@ -43,7 +43,7 @@ public class ProjectileCollision : MonoBehaviour
 
         // Turns the effect so the shot's forward lines up with the surface normal at the first
         // contact.
-        ParticleSystem newImpact = Instantiate(ImpactEffect, transform.position, Quaternion.FromToRotation(transform.forward, collision.contacts[0].normal) *transform.rotation);
+        Instantiate(ImpactEffect, transform.position, Quaternion.FromToRotation(transform.forward, collision.contacts[0].normal) *transform.rotation);
 
 
         GetComponent<Rigidbody>().velocity = Vector3.zero;

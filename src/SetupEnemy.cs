@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using System;
 
 using UnityEngine.AI;
 using TMPro;
@@ -213,8 +212,6 @@ public class SetupEnemy : MonoBehaviour
             removeAnimStarted = true;
             StartCoroutine(RemoveEnemy());
         }
-    
-        float distanceToPlayer = Math.Abs(Vector3.Distance(transform.position, camPosFloor));
     }
 
     public System.Collections.IEnumerator removeBody(float delay){

@@ -28,7 +28,7 @@ public class UI_Raycaster : MonoBehaviour
                 line.enabled = true;
                 // The line is in the parent's local space, so the hit distance is divided by the
                 // parent's x scale; a 2 m hit at scale 0.5 gives 4.
-                float rayDistance = (float)hit.distance / (float)transform.parent.transform.localScale.x;
+                float rayDistance = hit.distance / transform.parent.transform.localScale.x;
                 line.SetPosition(1, new Vector3(0, 0, rayDistance));
 
                 // Hover is set on the object stored last frame, so it lags the current hit by one
