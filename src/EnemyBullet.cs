@@ -3,7 +3,7 @@ using UnityEngine;
 public class EnemyBullet : MonoBehaviour
 {
 
-    public Vector3 BulletTargetVector = new Vector3(0f, 0f, 0f);
+    public Vector3 BulletTargetVector = Vector3.zero;
 
     public float BulletSpeed = 0.05f;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GunFillAdjustment : MonoBehaviour
 {
-    public Vector3 GlobalUp = new Vector3(0, 1, 0);
+    public Vector3 GlobalUp = Vector3.up;
 
     public float AngleDifference = 90f;
 

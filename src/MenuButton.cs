@@ -29,7 +29,7 @@ public class MenuButton : MonoBehaviour
             transform.localScale = new Vector3(hoverScale,hoverScale,hoverScale);
             hovering = false;
         } else {
-            transform.localScale = new Vector3(1,1,1);
+            transform.localScale = Vector3.one;
         }
     }
 

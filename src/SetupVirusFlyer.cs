@@ -24,8 +24,8 @@ public class SetupVirusFlyer : MonoBehaviour
     public bool targetAquired;
     private PlayerMovement PlayerMovementScript;
 
-    public Vector3 MovementVector = new Vector3(0f,0f,0f);
-    public Vector3 FuturePosition= new Vector3(0f,0f,0f);
+    public Vector3 MovementVector = Vector3.zero;
+    public Vector3 FuturePosition= Vector3.zero;
 
     public bool paused;
     public AudioSource spawnAudio,virusAudio;

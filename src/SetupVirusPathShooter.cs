@@ -140,7 +140,7 @@ public class SetupVirusPathShooter : MonoBehaviour
     Vector3 predictedPosition(Vector3 targetPosition, Vector3 shooterPosition, Vector3 targetVelocity, float projectileSpeed)
     {
         Vector3 AH = targetPosition - shooterPosition;
-        float lambda = Vector3.Angle(-(AH), targetVelocity) * (Mathf.PI / 180);
+        float lambda = Vector3.Angle(-(AH), targetVelocity) * Mathf.Deg2Rad;
         // Without the lead, a stationary target or one with no reachable intercept is aimed at
         // directly.
         if (targetVelocity.magnitude == 0 || targetVelocity.magnitude > projectileSpeed && Mathf.Sin(lambda) / projectileSpeed > Mathf.Cos(lambda) / targetVelocity.magnitude)
