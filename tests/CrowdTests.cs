@@ -24,7 +24,7 @@ public class CrowdTests : TestBase
 
     static int Archetype(Color skin) => skin.r > 0.8f ? 0 : skin.r > 0.4f ? 1 : 2;
 
-    // J22: a coloured person spawns at a spawn point every spawnInterval up to maxEnemyCount, and walks.
+    // A coloured person spawns at a spawn point every spawnInterval up to maxEnemyCount, and walks.
     [Fact]
     public void CrowdSpawnsColouredPeople()
     {
@@ -66,7 +66,7 @@ public class CrowdTests : TestBase
         Assert.Equal(spawner.maxEnemyCount - 1, manager.Enemies.Count);
     }
 
-    // J22: a person walks up and stops in the personal space, is shot, runs to the nearest exit, shrinks there and goes.
+    // A person walks up and stops in the personal space, is shot, runs to the nearest exit, shrinks there and goes.
     [Fact]
     public void PersonIsHitAndLeaves()
     {

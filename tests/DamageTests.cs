@@ -21,7 +21,7 @@ public class DamageTests : TestBase
 
     bool MaskHit(int i) => display.transform.Find("Mask" + i).GetComponent<Animator>().GetBool("hit");
 
-    // J17: bullets at the head or the gun, a virus's touch and its cloud cost health; the masks follow.
+    // Bullets at the head or the gun, a virus's touch and its cloud cost health; the masks follow.
     [Fact]
     public void DamageAndMasks()
     {
@@ -59,7 +59,7 @@ public class DamageTests : TestBase
         Assert.Equal(0, GlobalVariables.score);
     }
 
-    // J18: while the head is in an out-of-bounds zone the overlay shows and DOT comes every 0.5 s.
+    // While the head is in an out-of-bounds zone the overlay shows and DOT comes every 0.5 s.
     [Fact]
     public void OutOfBounds()
     {
@@ -81,7 +81,7 @@ public class DamageTests : TestBase
         Assert.Equal(285f, gm.health);
     }
 
-    // J19: health reaching 0 ends the game once: sound, enemies gone, game-over menu, damage ignored.
+    // Health reaching 0 ends the game once: sound, enemies gone, game-over menu, damage ignored.
     [Fact]
     public void GameOver()
     {
@@ -106,7 +106,7 @@ public class DamageTests : TestBase
         Assert.False(Any<UI_Script>().scoreMenu.activeSelf);
     }
 
-    // J20: the finish adds the accuracy bonus, stores a new best and shows it; a lower score is not stored.
+    // The finish adds the accuracy bonus, stores a new best and shows it; a lower score is not stored.
     [Fact]
     public void FinishAndScore()
     {
@@ -136,7 +136,7 @@ public class DamageTests : TestBase
         Assert.Equal("00000766", Get<TMPro.TextMeshPro>("Highscore").text);
     }
 
-    // J21: pause, hover, a laser press on resume (not a shot), then the trigger fires again.
+    // Pause, hover, a laser press on resume (not a shot), then the trigger fires again.
     [Fact]
     public void PauseAndLaser()
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 public class HelperTests : TestBase
 {
-    // J24: a batch of picks from the shuffle bag gives each value equally often in each full bag.
+    // A batch of picks from the shuffle bag gives each value equally often in each full bag.
     [Fact]
     public void PseudoRandomGeneratorPicksEachValueEquallyOftenPerBag()
     {
@@ -26,7 +26,7 @@ public class HelperTests : TestBase
 
 public class SceneHelperTests : TestBase
 {
-    // J23: the scene helpers' effects.
+    // The scene helpers' effects.
     [Fact]
     public void SceneHelpers()
     {

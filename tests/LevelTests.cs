@@ -14,7 +14,7 @@ public class LevelTests : TestBase
         gun = Get<GunScript>(gunRight ? "RightGun" : "LeftGun");
     }
 
-    // J6: Start keeps only the chosen hand's gun, resets the state, raises its events and fades in.
+    // Start keeps only the chosen hand's gun, resets the state, raises its events and fades in.
     [Fact]
     public void LevelStartKeepsChosenHand()
     {
@@ -43,7 +43,7 @@ public class LevelTests : TestBase
         Assert.Equal(1, gm.projectilesFired);
     }
 
-    // J7: the ride moves the container by movementSpeed each physics step, then opens the stage and stops.
+    // The ride moves the container by movementSpeed each physics step, then opens the stage and stops.
     [Fact]
     public void RideStopsAtTheGoal()
     {
@@ -69,7 +69,7 @@ public class LevelTests : TestBase
         Assert.InRange(stopped, 39f, 42f);
     }
 
-    // J8: each trigger press fires one projectile along the gun's forward until the ammo is gone.
+    // Each trigger press fires one projectile along the gun's forward until the ammo is gone.
     [Fact]
     public void FiringUsesAmmo()
     {
@@ -107,7 +107,7 @@ public class LevelTests : TestBase
         Assert.Equal(0.7f, gun.handAnimator.GetFloat("triggerDown"));
     }
 
-    // J9: tilting the gun up or down refills it; the tank follows; a second hand aims the gun.
+    // Tilting the gun up or down refills it; the tank follows; a second hand aims the gun.
     [Fact]
     public void ReloadTankAndTwoHands()
     {
@@ -146,7 +146,7 @@ public class LevelTests : TestBase
         Assert.Equal(Quaternion.identity, gun.transform.localRotation);
     }
 
-    // J10: a shot at a virus scores its Points, removes it and shows the score.
+    // A shot at a virus scores its Points, removes it and shows the score.
     [Fact]
     public void ShootingViruses()
     {
@@ -175,7 +175,7 @@ public class LevelTests : TestBase
         Assert.Equal(2, enemies.Enemies.Count);
     }
 
-    // J11: a shot at dirt scores dirtScore once and plays its removal; the clip removes it.
+    // A shot at dirt scores dirtScore once and plays its removal; the clip removes it.
     [Fact]
     public void ShootingDirt()
     {

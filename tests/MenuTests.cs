@@ -21,7 +21,7 @@ public class MenuTests : TestBase
 
     static readonly Vector3 Rest = new Vector3(0, 1.2f, -1f);
 
-    // J1: a hand entering the gun's zone lights the gun; its trigger picks the gun up into that hand.
+    // A hand entering the gun's zone lights the gun; its trigger picks the gun up into that hand.
     [Fact]
     public void GunPickup()
     {
@@ -67,7 +67,7 @@ public class MenuTests : TestBase
         Assert.False(rightHand.MNSObject.activeSelf);
     }
 
-    // J2: the left hand takes the mask and puts it on at the head.
+    // The left hand takes the mask and puts it on at the head.
     [Fact]
     public void MaskPickupAndPutOn()
     {
@@ -89,7 +89,7 @@ public class MenuTests : TestBase
         Assert.True(leftHand.handAnimator.GetBool("showHand"));
     }
 
-    // J3: a shot at the start button raises StartButtonEvent once and loads Level behind a fade.
+    // A shot at the start button raises StartButtonEvent once and loads Level behind a fade.
     [Fact]
     public void StartButtonLoadsLevel()
     {
@@ -112,7 +112,7 @@ public class MenuTests : TestBase
         Assert.NotNull(Any<PlayerMovement>());
     }
 
-    // J4: the start guy, hit, spawns the smack sound and loads kungFU once.
+    // The start guy, hit, spawns the smack sound and loads kungFU once.
     [Fact]
     public void StartGuyLoadsKungFu()
     {
@@ -125,7 +125,7 @@ public class MenuTests : TestBase
         Assert.NotNull(Any<EnemyVirusSpawner>());
     }
 
-    // J5: the tutorial relays raise their events when a clip calls them.
+    // The tutorial relays raise their events when a clip calls them.
     [Fact]
     public void TutorialRelays()
     {

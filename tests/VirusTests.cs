@@ -23,7 +23,7 @@ public class VirusTests : TestBase
         while (!condition() && Time.time < 60f) StandIn.Step();
     }
 
-    // J12: the walking virus wakes within detectionRange, walks the floor to the standing player's head and touches it.
+    // The walking virus wakes within detectionRange, walks the floor to the standing player's head and touches it.
     [Fact]
     public void WalkingVirus()
     {
@@ -56,7 +56,7 @@ public class VirusTests : TestBase
         Assert.InRange(Time.time, 5f, 7f);
     }
 
-    // J13: the flyer wakes when the z-gap is under detectionRange and flies toward the predicted point, meeting the riding head.
+    // The flyer wakes when the z-gap is under detectionRange and flies toward the predicted point, meeting the riding head.
     [Fact]
     public void FlyingVirus()
     {
@@ -77,7 +77,7 @@ public class VirusTests : TestBase
         Assert.Equal(100000f - 100f, gm.health);
     }
 
-    // J14: the shooter wakes within range, fires leading bullets every shotInterval and leaves once passed.
+    // The shooter wakes within range, fires leading bullets every shotInterval and leaves once passed.
     [Fact]
     public void StationaryShooter()
     {
@@ -102,7 +102,7 @@ public class VirusTests : TestBase
         Assert.DoesNotContain(shooter.gameObject, Any<EnemyManager>().Enemies);
     }
 
-    // J15: the path shooter glides its head along its path and fires only while it sees the target.
+    // The path shooter glides its head along its path and fires only while it sees the target.
     [Fact]
     public void PathShooter()
     {
@@ -132,7 +132,7 @@ public class VirusTests : TestBase
         Assert.Null(Find("VirusPathShooter"));
     }
 
-    // J16: the stage spawns on free paths per difficulty, takes paths back, and finishes the game.
+    // The stage spawns on free paths per difficulty, takes paths back, and finishes the game.
     [Fact]
     public void ShooterStage()
     {
