@@ -150,11 +150,11 @@ public static class Program
         Report("crowd");
         var enemies = UnityEngine.Object.FindObjectOfType<EnemyManager>();
         GameObject person = enemies.Enemies.First(e => e != null);
-        var shot = person.GetComponent<SetupEnemy>();
+        var target = person.GetComponent<SetupEnemy>();
         Console.WriteLine($"{person.name}: skin {GetSkin(person)}");
         Transform hand = Find(GlobalVariables.gunRight ? "RightHandAnchor" : "LeftHandAnchor");
         GunScript gun = hand.GetComponentsInChildren<GunScript>()[0];
-        while (shot.isAlive && Time.time < 10f)
+        while (target.isAlive && Time.time < 10f)
         {
             // Leads the walking person by where it goes while the shot flies.
             Vector3 at = person.transform.position;
@@ -162,7 +162,7 @@ public static class Program
             Press(GlobalVariables.gunRight ? right : left);
             StandIn.Run(1f);
         }
-        Report("person hit by a shot: " + !shot.isAlive);
+        Report("person hit by a shot: " + !target.isAlive);
         person.SendMessage("runToNearestExit");
 
         var near = enemies.Enemies.First(e => e != null && e != person).GetComponent<SetupEnemy>();
@@ -173,7 +173,7 @@ public static class Program
         near.SendMessage("EmitSpeechBubble", 1);
         while (person != null && Time.time < 30f) StandIn.Step();
         Report("the person hit has left");
-        Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, person hit: {!shot.isAlive}, person left: {person == null}, "
+        Console.WriteLine($"Summary: scene {SceneManager.GetActiveScene().name}, person hit: {!target.isAlive}, person left: {person == null}, "
             + $"stopped in the personal space: {near.inProximity}, enemies {enemies.Enemies.Count}");
     }
 
